@@ -1,0 +1,20 @@
+// ReSharper disable UnusedMember.Local
+
+using UnityEngine;
+// ReSharper disable once RedundantUsingDirective
+
+public class CharacterSelectionScript : MonoBehaviour
+{
+    // Use this for initialization
+    void Start()
+    {
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (Input.GetMouseButtonDown(0))
+        {
+        }
+    }
+}

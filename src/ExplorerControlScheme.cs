@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no fields or logic of its own.
+/// </summary>
+public class ExplorerControlScheme : MonoBehaviour {
+}
