@@ -68,7 +68,7 @@ public class ExitScript : MonoBehaviour
                 GUIScript.Current.fadeOutTime = 1;
                 PlayerScript.Current.transform.position = TeleportTo.transform.position;
                 PlayerScript.Current.transform.rotation = TeleportTo.transform.rotation;
-                CameraScript.Current.transitionCamera();
+                CameraScript.Current.transitionCamera(1f);
             }
 
 

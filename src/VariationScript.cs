@@ -100,7 +100,7 @@ public class VariationScript : MonoBehaviour
 					CameraScript.Current.transitionCamera(1f);
 				}
 				FamilyScript component2 = transform.gameObject.GetComponent<FamilyScript>();
-				if (component2 != null && component2.CurrentState == FamilyScript.States.CELEBRATE)
+				if (component2 != null && component2.CurrentState == FamilyScript.FamilyState.Following)
 				{
 					variationScript.FamilyMembers++;
 				}
