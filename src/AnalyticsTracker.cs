@@ -72,7 +72,7 @@ public static class AnalyticsTracker
         }
         if (alarmTriggered != null)
         {
-            SendEventHit("Level Info", "Level " + LevelID + " alarm triggered", lab, (bool) alarmTriggered ? 0 : 1);
+            SendEventHit("Level Info", "Level " + LevelID + " alarm triggered", lab, (bool) alarmTriggered ? 1 : 0);
         }
         // Cleared so a second finish for the same run sends nothing.
         LevelID = -1;

@@ -15,6 +15,10 @@ public class CharacterSelectionScript : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
+            // Steps to the next skin (the setter wraps round) and keeps it for the runner.
+            CharacterUtility character = GetComponent<CharacterUtility>();
+            character.CharacterID++;
+            GUIScript.CharacterID = character.CharacterID;
         }
     }
 }

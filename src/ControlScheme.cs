@@ -181,10 +181,6 @@ public class ControlScheme : ScriptableObject
 		strafeAmount = 0f;
 		float targetXRel = GetRelativeTargetPosition().x;
 
-        // Zeroing this leaves only the else branch reachable, so strafeAmount stays 0 and each
-        // fixed step clears isQuickLaneAdjust.
-        targetXRel = 0;
-
 		if (targetXRel != 0)
 		{
 			strafeAmount = Mathf.Min(Mathf.Abs(targetXRel), MovementSettings.StrafeSpeed * Time.fixedDeltaTime * 60f);

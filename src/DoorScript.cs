@@ -215,9 +215,6 @@ public class DoorScript : MonoBehaviour
                 SetStateInstantly(state);
             }
 
-	        // Sent before isLocked is assigned below, so this pushes the value from before this
-	        // frame's variation switch.
-	        SetBool("isLocked", isLocked);
             SetBool("isReverse", ReverseDirection);
 
             switch (VariationScript.CurrentVariation.Index)
@@ -243,6 +240,9 @@ public class DoorScript : MonoBehaviour
 
                     break;
             }
+
+            // Sent once the current variation's lock is read.
+            SetBool("isLocked", isLocked);
         }
         else
         {

@@ -28,13 +28,12 @@ public class SmokeScript : MonoBehaviour
             return;
         }
         
-        // Player counts as inside when within half the scale on each axis; x and y use world scale
-        // but z uses local scale.
+        // Player counts as inside when within half the world scale on each axis.
         if(Mathf.Abs(PlayerScript.Current.transform.position.x - transform.position.x) < transform.lossyScale.x/2)
         {
             if (Mathf.Abs(PlayerScript.Current.transform.position.y - transform.position.y) < transform.lossyScale.y / 2)
             {
-                if (Mathf.Abs(PlayerScript.Current.transform.position.z - transform.position.z) < transform.localScale.z / 2)
+                if (Mathf.Abs(PlayerScript.Current.transform.position.z - transform.position.z) < transform.lossyScale.z / 2)
                 {
                     // Only ever sets the flag; clearing it is left to the player.
                     PlayerScript.Current.isInSmoke = true;
