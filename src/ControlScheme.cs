@@ -181,7 +181,7 @@ public class ControlScheme : ScriptableObject
 		strafeAmount = 0f;
 		float targetXRel = GetRelativeTargetPosition().x;
 
-		if (targetXRel != 0)
+		if (targetXRel != 0 && SnapToGridSettings.SnapToGrid)
 		{
 			strafeAmount = Mathf.Min(Mathf.Abs(targetXRel), MovementSettings.StrafeSpeed * Time.fixedDeltaTime * 60f);
 			if(!player.isQuickLaneAdjust && SnapToGridSettings.SnapToGrid)
