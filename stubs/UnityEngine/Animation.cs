@@ -52,12 +52,6 @@ namespace UnityEngine
             floats[name] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            float value;
-            return floats.TryGetValue(name, out value) ? value : 0f;
-        }
-
         public void CrossFade(string stateName, float transitionDuration)
         {
             currentState = stateName;

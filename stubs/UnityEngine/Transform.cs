@@ -52,12 +52,6 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotationValue.eulerAngles; }
-            set { localRotationValue = Quaternion.Euler(value); }
-        }
-
         // Parent's lossy scale times the local scale, axis by axis (rotation's skew is ignored, as Unity approximates).
         public Vector3 lossyScale
         {
@@ -131,11 +125,6 @@ namespace UnityEngine
         public int childCount
         {
             get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
         }
 
         // "a/b" walks down by name, one level per part; null when a part is missing.
