@@ -61,11 +61,6 @@ namespace UnityEngine
         {
             return gameObjectRef.GetComponentsInChildren<T>();
         }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            return gameObjectRef.GetComponentsInChildren<T>(includeInactive);
-        }
     }
 
     public class Behaviour : Component

@@ -93,12 +93,9 @@ namespace UnityEngine
 
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                if (!require.m_Type0.IsAbstract && GetComponent(require.m_Type0) == null)
                 {
-                    if (required != null && !required.IsAbstract && GetComponent(required) == null)
-                    {
-                        AddComponent(required);
-                    }
+                    AddComponent(require.m_Type0);
                 }
             }
 
@@ -198,20 +195,15 @@ namespace UnityEngine
         // Depth first, this object first; inactive objects (and so their children) are skipped.
         public T[] GetComponentsInChildren<T>()
         {
-            return GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
             var result = new List<T>();
-            if (includeInactive || activeInHierarchy)
+            if (activeInHierarchy)
             {
-                CollectInChildren(this, result, includeInactive);
+                CollectInChildren(this, result);
             }
             return result.ToArray();
         }
 
-        private static void CollectInChildren<T>(GameObject go, List<T> result, bool includeInactive)
+        private static void CollectInChildren<T>(GameObject go, List<T> result)
         {
             foreach (Component component in go.components)
             {
@@ -222,9 +214,9 @@ namespace UnityEngine
             }
             foreach (Transform child in go.transformRef.children)
             {
-                if (!child.destroyed && (includeInactive || child.gameObjectRef.activeSelfFlag))
+                if (!child.destroyed && child.gameObjectRef.activeSelfFlag)
                 {
-                    CollectInChildren(child.gameObjectRef, result, includeInactive);
+                    CollectInChildren(child.gameObjectRef, result);
                 }
             }
         }

@@ -54,11 +54,6 @@ namespace UnityEngine
             return Raycast(origin, direction, out RaycastHit hit, maxDistance, layerMask);
         }
 
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(ray.origin, ray.direction, out RaycastHit hit, maxDistance, layerMask);
-        }
-
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity,
             int layerMask = DefaultRaycastLayers)
         {
@@ -92,21 +87,13 @@ namespace UnityEngine
             return found;
         }
 
-        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
+        public static void IgnoreCollision(Collider collider1, Collider collider2)
         {
             if (ReferenceEquals(collider1, null) || ReferenceEquals(collider2, null))
             {
                 return;
             }
-            long key = Key(collider1, collider2);
-            if (ignore)
-            {
-                s_Ignored.Add(key);
-            }
-            else
-            {
-                s_Ignored.Remove(key);
-            }
+            s_Ignored.Add(Key(collider1, collider2));
         }
 
         internal static void Reset()

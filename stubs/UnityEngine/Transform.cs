@@ -70,15 +70,11 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentRef; }
-            set { SetParent(value, true); }
+            set { SetParent(value); }
         }
 
-        public void SetParent(Transform newParent)
-        {
-            SetParent(newParent, true);
-        }
-
-        public void SetParent(Transform newParent, bool worldPositionStays)
+        // Keeps the world pose, as setting Unity's parent does.
+        void SetParent(Transform newParent)
         {
             if (ReferenceEquals(newParent, parentRef))
             {
@@ -109,12 +105,9 @@ namespace UnityEngine
                 newParent.children.Add(this);
             }
 
-            if (worldPositionStays)
-            {
-                position = worldPosition;
-                rotation = worldRotation;
-                localScaleValue = (object)newParent == null ? worldScale : DivideScale(worldScale, newParent.lossyScale);
-            }
+            position = worldPosition;
+            rotation = worldRotation;
+            localScaleValue = (object)newParent == null ? worldScale : DivideScale(worldScale, newParent.lossyScale);
 
             if ((object)go != null && wasActive != go.activeInHierarchy)
             {
