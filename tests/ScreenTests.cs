@@ -227,6 +227,34 @@ public class ScreenTests
         Assert.NotNull(shelf.transform.Find("Board").GetComponent<MeshCollider>());
     }
 
+    // Without IsOutline a text gets one copy 5 pixels up and left as its shadow; with it, eight around it.
+    [Fact]
+    public void TextShadowsCopyTheTextOnceOrAsAnOutlineOfEightThatFollowIt()
+    {
+        Play.Fresh();
+        Vector2[] around = { new Vector2(5, -5), new Vector2(5, 0), new Vector2(5, 5), new Vector2(0, -5),
+            new Vector2(0, 5), new Vector2(-5, -5), new Vector2(-5, 0), new Vector2(-5, 5) };
+        foreach (bool outline in new[] { false, true })
+        {
+            GUIText text = new GameObject(outline ? "Outlined" : "Shadowed").AddComponent<GUIText>();
+            text.gameObject.AddComponent<GUITextShadowScript>().IsOutline = outline;
+            Host.Frame();
+            text.text = "Fire!";
+            text.color = new Color(0.2f, 0.4f, 0.6f, 0.6f);
+            Host.Frame();
+
+            GUIText[] copies = System.Array.FindAll(Object.FindObjectsOfType<GUIText>(), t => t != text && t.name.StartsWith(text.name));
+            Assert.Equal(outline ? around : new[] { around[0] }, System.Array.ConvertAll(copies, t => t.pixelOffset));
+            foreach (GUIText copy in copies)
+            {
+                Assert.Null(copy.GetComponent<GUITextShadowScript>());
+                Assert.Equal("Fire!", copy.text);
+                Assert.True(copy.color == new Color(0.8f, 0.6f, 0.4f, 1));
+            }
+            Assert.Equal(0.5f, text.color.a, 3);
+        }
+    }
+
     // The mirror camera takes the main camera's pose reflected in the plane through the mirror, facing its up axis.
     [Fact]
     public void MirrorCameraTakesTheMainCamerasPoseReflectedInTheMirror()

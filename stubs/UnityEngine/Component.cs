@@ -88,9 +88,11 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         // awoken: Awake has run. live: OnEnable has run and OnDisable not since. started: Start has run.
+        // doomed: passed to Destroy with no delay, so it gets no more messages before it goes.
         internal bool awoken;
         internal bool live;
         internal bool started;
+        internal bool doomed;
     }
 
     public class ScriptableObject : Object

@@ -222,7 +222,7 @@ namespace UnityEngine
         }
 
         // Calls the named method (public or not, matching the argument count) on every MonoBehaviour
-        // here, enabled or not, while the object is active and the behaviour not destroyed.
+        // here, enabled or not, while the object is active and the behaviour not destroyed or doomed.
         internal void SendToBehaviours(string method, params object[] args)
         {
             if (args == null)
@@ -235,7 +235,7 @@ namespace UnityEngine
                 {
                     return;
                 }
-                if (component is MonoBehaviour behaviour && !behaviour.destroyed)
+                if (component is MonoBehaviour behaviour && !behaviour.destroyed && !behaviour.doomed)
                 {
                     var m = Messages.Find(behaviour.GetType(), method, args.Length);
                     if (m != null)

@@ -148,7 +148,7 @@ namespace UnityEngine
                 bool any = false;
                 foreach (MonoBehaviour b in behaviours.ToArray())
                 {
-                    if (b.destroyed || b.started || !b.live)
+                    if (b.destroyed || b.started || !b.live || b.doomed)
                     {
                         continue;
                     }
@@ -167,7 +167,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour b in behaviours.ToArray())
             {
-                if (b.destroyed || !b.live || !b.started)
+                if (b.destroyed || !b.live || !b.started || b.doomed)
                 {
                     continue;
                 }
@@ -197,7 +197,7 @@ namespace UnityEngine
         {
             foreach (Component component in go.components.ToArray())
             {
-                if (component is MonoBehaviour b && !b.destroyed && b.live && b.started)
+                if (component is MonoBehaviour b && !b.destroyed && b.live && b.started && !b.doomed)
                 {
                     MethodInfo m = Messages.Find(b.GetType(), method, args.Length);
                     if (m != null)
@@ -331,6 +331,10 @@ namespace UnityEngine
                 return;
             }
             double due = t > 0f ? Time.time + (double)t : double.NegativeInfinity;
+            if (t <= 0f && target is MonoBehaviour b)
+            {
+                b.doomed = true;
+            }
             pendingDestroys.Add(new PendingDestroy { target = target, due = due });
         }
 

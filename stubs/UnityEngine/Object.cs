@@ -214,6 +214,7 @@ namespace UnityEngine
                         mb.awoken = false;
                         mb.started = false;
                         mb.live = false;
+                        mb.doomed = false;
                     }
                     if (c is Transform t)
                     {
