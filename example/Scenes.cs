@@ -8,6 +8,10 @@ public static class Scenes
 {
     const float Cell = 3;
 
+    // Walls reach from the floor's underside (so rays at the feet meet them) to above the runner's
+    // jump, which rises about 7.3 units.
+    const float WallHeight = 4 * Cell;
+
     /// <summary>
     /// Registers the scene of every configured level once, in the order of the levels, so the
     /// build index of a scene is the place of its first level (index 1, where the text screen's
@@ -138,7 +142,7 @@ public static class Scenes
                 switch (c)
                 {
                     case '#':
-                        Box(Make("Wall", null, at, 0), new Vector3(0, Cell / 2, 0), new Vector3(Cell, Cell, Cell), false);
+                        Wall(at, -1);
                         break;
                     case 'P':
                         // Half a cell right of its centre, because ConfigureControlScheme snaps x
@@ -168,7 +172,7 @@ public static class Scenes
                         BuildFire(root, at);
                         break;
                     case 'A':
-                        Box(Make("Wall", null, at, 0), new Vector3(0, Cell / 2, 0), new Vector3(Cell, Cell, Cell), false);
+                        Wall(at, -1);
                         // Yaw 270 puts the alarm's zone (local -x) on the cell below, for a
                         // runner heading 0.
                         GameObject alarm = Make("Alarm", root, at - new Vector3(0, 0, Cell / 2), 270);
@@ -192,7 +196,7 @@ public static class Scenes
                         break;
                     case 'E':
                         GameObject exit = Make("Exit", root, at, 0);
-                        Box(exit, new Vector3(0, Cell / 2, 0), new Vector3(Cell, Cell, Cell), true);
+                        Box(exit, new Vector3(0, WallHeight / 2, 0), new Vector3(Cell, WallHeight, Cell), true);
                         exits.Add(exit.AddComponent<ExitScript>());
                         break;
                     case 'a':
@@ -224,6 +228,11 @@ public static class Scenes
                 assemblyPoint.rotation = Quaternion.Euler(0, Mathf.Atan2(away.x, away.z) * Mathf.Rad2Deg, 0);
             }
         }
+    }
+
+    static void Wall(Vector3 at, float bottom)
+    {
+        Box(Make("Wall", null, at, 0), new Vector3(0, (WallHeight + bottom) / 2, 0), new Vector3(Cell, WallHeight - bottom, Cell), false);
     }
 
     static char At(string[] rows, int col, int row)
@@ -314,7 +323,7 @@ public static class Scenes
     /// <summary>
     /// A door across its cell: yaw 90 for a passage up and down the map (Direction 0), yaw 0 for
     /// one across it (Direction 270). Its leaf is thin along the passage; a DoorHelper trigger on
-    /// the Ignore Raycast layer covers the door's cell.
+    /// the Ignore Raycast layer covers the door's cell, and a wall stands over the leaf.
     /// </summary>
     static void BuildDoor(Transform parent, Vector3 at, float yaw, bool locked)
     {
@@ -329,6 +338,8 @@ public static class Scenes
         leaf.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
         leaf.AddComponent<DoorSwing>();
 
+        Wall(at, Cell);
+
         GameObject helper = Make("DoorHelper", parent, at, yaw - 90);
         helper.layer = 2;
         Box(helper, new Vector3(0, Cell / 2, 0), new Vector3(Cell, Cell, Cell), true);
@@ -338,7 +349,7 @@ public static class Scenes
 
 /// <summary>
 /// Plays the part of Unity's door animation: once its Animator has "isOpen", the leaf swings 90
-/// degrees onto the side of its cell, out of the runner's lane.
+/// degrees onto the side of its own cell, in the wall line, clear of the lanes before and after it.
 /// </summary>
 public class DoorSwing : MonoBehaviour
 {
@@ -346,7 +357,7 @@ public class DoorSwing : MonoBehaviour
     {
         if (GetComponent<Animator>().GetBool("isOpen"))
         {
-            transform.localPosition = new Vector3(-1.5f, 1.5f, -1.5f);
+            transform.localPosition = new Vector3(0, 1.5f, -1.5f);
             transform.localRotation = Quaternion.Euler(0, 90, 0);
         }
     }

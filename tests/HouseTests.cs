@@ -107,6 +107,18 @@ public class HouseTests
         Assert.False(Leaf(door).GetBool("isLocked"));
     }
 
+    // The opened leaf lies in the wall line beside the door's own cell, so the row beyond is clear both ways.
+    [Fact]
+    public void ThroughAnOpenedDoorTheRunnerTurnsAlongTheNextRowPastItsLeafToTheExit()
+    {
+        Play.Started("#######\n#..E..#\n#.#L#D#\n#.....#\n#..P..#\n#######");
+        Play.Press(KeyCode.UpArrow, 10);
+        Play.Press(KeyCode.RightArrow, 120);
+        Play.Press(KeyCode.LeftArrow, 120);
+        Play.Press(KeyCode.LeftArrow, 120);
+        Assert.True(GameScript.Current.isFinished);
+    }
+
     // The level's configured VariationIndex picks the variation, and with it the door's V1..V3 flags.
     [Fact]
     public void TheVariationMakesADoorLockedAjarOrOpen()
@@ -156,19 +168,19 @@ public class HouseTests
         }
     }
 
-    // The door and its helper stand one unit right of the runner's lane.
+    // The door and its helper stand one unit left of the runner's lane.
     [Fact]
     public void TheDoorHelperBringsTheRunnerIntoTheLaneOfADoorOffTheGrid()
     {
         Started("#####\n#...#\n#...#\n##D##\n#...#\n#.P.#\n#####", () =>
         {
-            Find<DoorScript>().transform.position += new Vector3(1, 0, 0);
-            Find<DoorHelper>().transform.position += new Vector3(1, 0, 0);
+            Find<DoorScript>().transform.position -= new Vector3(1, 0, 0);
+            Find<DoorHelper>().transform.position -= new Vector3(1, 0, 0);
         });
         Play.Press(KeyCode.UpArrow, 180);
 
         Assert.True(Play.Runner.transform.position.z > 12);
-        Assert.Equal(8.5f, Play.Runner.transform.position.x, 2);
+        Assert.Equal(6.5f, Play.Runner.transform.position.x, 2);
     }
 
     [Fact]

@@ -21,6 +21,13 @@ public class LevelTests
         "#P#\n" +
         "###";
 
+    // Lanes at x 4.5 to 16.5, up to z 21; the runner at x 10.5, z 3.
+    const string Hall =
+        "#######\n" +
+        "#.....#\n#.....#\n#.....#\n#.....#\n#.....#\n#.....#\n" +
+        "#..P..#\n" +
+        "#######";
+
     // Lanes at x 4.5, 7.5 and 10.5; the runner at x 7.5, z 3.
     const string Room =
         "#####\n" +
@@ -87,6 +94,22 @@ public class LevelTests
         Assert.InRange(runner.position.z, 23.95f, 24.05f);
     }
 
+    // The jump rises about 7 units; the end wall stops the runner, and the exit's trigger reaches as high.
+    [Fact]
+    public void AJumpBeforeAWallLandsInsideTheMapAndAJumpThroughTheExitFinishesTheLevel()
+    {
+        Play.Started(Room);
+        Play.Press(KeyCode.UpArrow, 20);
+        Play.Press(KeyCode.Space, 150);
+        Assert.InRange(Play.Runner.transform.position.y, -0.05f, 0.05f);
+        Assert.InRange(Play.Runner.transform.position.z, 3, 12);
+
+        Play.Started("#.a.#\n#.E.#\n#...#\n#...#\n#.P.#\n#####");
+        Play.Press(KeyCode.UpArrow, 20);
+        Play.Press(KeyCode.Space, 150);
+        Assert.True(GameScript.Current.isFinished);
+    }
+
     [Fact]
     public void SideStepMovesTheRunnerIntoTheNextLane()
     {
@@ -146,7 +169,7 @@ public class LevelTests
     [Fact]
     public void WithoutAutoRunAndGridTheRunnerWalksOnlyWhileUpIsHeldAndTurnsFreely()
     {
-        Play.Level(Bend);
+        Play.Level(Hall);
         ControlScheme scheme = GameScript.Current.ControlScheme;
         scheme.MovementSettings.AutoRun = false;
         scheme.MovementSettings.SnapTurns = false;
@@ -249,7 +272,7 @@ public class LevelTests
     [Fact]
     public void CameraStaysBehindTheRunnerAndLooksAtIt()
     {
-        Play.Started(Bend);
+        Play.Started(Hall);
         Transform runner = Play.Runner.transform;
         Transform camera = Camera.main.transform;
         foreach (KeyCode key in new[] { KeyCode.UpArrow, KeyCode.RightArrow })
@@ -306,14 +329,27 @@ public class LevelTests
     [Fact]
     public void FireBurnsTheRunnerToDeathAndEndsTheLevelWhileFamilyTurnAway()
     {
-        Play.Started("#####\n#f#f#\n#.#R#\n#P#.#\n#####");
+        // The roaming family member walks up two cells into the fire; its heading as it enters is kept.
+        Play.Started("#####\n###.#\n###.#\n#f#f#\n#.#.#\n#P#R#\n#####");
         FamilyScript family = Object.FindObjectOfType<FamilyScript>();
+        float headingInFire = 0;
 
-        string printed = Play.Printed(() => Play.Press(KeyCode.UpArrow, 150));
+        string printed = Play.Printed(() =>
+        {
+            Play.Keys(1, KeyCode.UpArrow);
+            for (int i = 0; i < 150; i++)
+            {
+                Host.Frame();
+                if (headingInFire == 0 && family.transform.position.z > 7.5f)
+                {
+                    headingInFire = family.targetDirection;
+                }
+            }
+        });
         Assert.True(Play.Runner.isDead);
         Assert.Equal(GUIScript.GameStates.GameOver, GUIScript.Current.GameState);
         Assert.Contains("Level 0 time | Lost", printed);
-        Assert.InRange(family.targetDirection, 150, 210);
+        Assert.InRange(headingInFire, 150, 210);
 
         float time = GameScript.Current.timeSpent;
         Host.Frames(30);
