@@ -179,9 +179,10 @@ public class ControlScheme : ScriptableObject
 		
 		// Strafe machine!
 		strafeAmount = 0f;
-		float targetXRel = GetRelativeTargetPosition().x;
+		// Off the grid the strafe takes the side step that ControlSchemeUpdate worked out.
+		float targetXRel = SnapToGridSettings.SnapToGrid ? GetRelativeTargetPosition().x : freeTargetXRel;
 
-		if (targetXRel != 0 && SnapToGridSettings.SnapToGrid)
+		if (targetXRel != 0)
 		{
 			strafeAmount = Mathf.Min(Mathf.Abs(targetXRel), MovementSettings.StrafeSpeed * Time.fixedDeltaTime * 60f);
 			if(!player.isQuickLaneAdjust && SnapToGridSettings.SnapToGrid)
@@ -197,6 +198,8 @@ public class ControlScheme : ScriptableObject
 	}
 
     float strafeAmount { get; set; }
+
+    float freeTargetXRel;
 
     /// <summary>
     /// True only while the game runs, is not finished, and the player is alive and has an Animator.
@@ -631,6 +634,7 @@ public class ControlScheme : ScriptableObject
                 targetXRel = 0;
             }
             player.helper.transform.rotation = player.transform.rotation;
+            freeTargetXRel = targetXRel;
         }
 
         // Interpolate to fix edge cases

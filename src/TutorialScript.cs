@@ -45,7 +45,7 @@ public class TutorialScript : MonoBehaviour
 		switch (this.Tutorial)
 		{
 		case TutorialScript.TutorialMode.Turn:
-			GUIScript.currentHint = GameScript.GetControlScheme.TouchControls.TurnText + " to turn";
+			GUIScript.currentHint = GameScript.GetControlScheme.TouchControls.TurnText + "to turn";
 			break;
 		case TutorialScript.TutorialMode.Jump:
 			GUIScript.currentHint = "Swipe up to jump";
@@ -55,7 +55,7 @@ public class TutorialScript : MonoBehaviour
 			break;
 		// SideStep and SideStepReminder both fall through to here.
 		default:
-			GUIScript.currentHint = GameScript.GetControlScheme.TouchControls.SideStepText + " to side step";
+			GUIScript.currentHint = GameScript.GetControlScheme.TouchControls.SideStepText + "to side step";
 			break;
 		}
 	}

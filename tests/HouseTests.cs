@@ -317,7 +317,7 @@ public class HouseTests
     {
         Play.Started("####\n#..#\n#..#\n#t.#\n#..#\n#P.#\n####");
         Play.Press(KeyCode.UpArrow, 60);
-        Assert.EndsWith("to side step", GUIScript.currentHint);
+        Assert.Equal("Tap to side step", GUIScript.currentHint);
 
         Play.Press(KeyCode.X, 30);
         Assert.Equal("", GUIScript.currentHint);

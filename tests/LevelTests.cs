@@ -167,7 +167,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void WithoutAutoRunAndGridTheRunnerWalksOnlyWhileUpIsHeldAndTurnsFreely()
+    public void WithoutAutoRunAndGridTheRunnerSideStepsUpToAWallWalksOnlyWhileUpIsHeldAndTurnsFreely()
     {
         Play.Level(Hall);
         ControlScheme scheme = GameScript.Current.ControlScheme;
@@ -179,6 +179,14 @@ public class LevelTests
 
         Host.Frames(30);
         Assert.Equal(3, runner.position.z);
+        Play.Keys(10, KeyCode.Z);
+        Assert.InRange(runner.position.x, 8.5f, 9.5f);
+        Play.Keys(120, KeyCode.Z);
+        Assert.InRange(runner.position.x, 4.25f, 4.75f);
+        Play.Keys(20, KeyCode.X);
+        Assert.True(runner.position.x > 5.5f);
+        Assert.Equal(3, runner.position.z);
+
         Play.Keys(160, KeyCode.UpArrow);
         Play.Keys(60);
         Vector3 stopped = runner.position;
