@@ -78,9 +78,14 @@ public class DamageScript : MonoBehaviour {
 
     void OnTriggerEnter(Collider collider)
     {
-        // Only the last collider to enter is tracked; a second entrant replaces the first.
-        _currentFamilyScript = collider.GetComponent<FamilyScript>();
-        _isBurningPlayer = collider.gameObject == PlayerScript.Current.gameObject;
+        // The last family member to enter is tracked; other entrants leave it, and the burning
+        // flag, as they are.
+        var f = collider.GetComponent<FamilyScript>();
+        if (f != null)
+        {
+            _currentFamilyScript = f;
+        }
+        _isBurningPlayer |= collider.gameObject == PlayerScript.Current.gameObject;
     }
 
     void OnTriggerExit(Collider collider)

@@ -232,7 +232,7 @@ public class PlayerScript : CharacterUtility {
 					CameraScript.Current.PlusTwenty.Emit(30);
 				}
 				
-				float angle = Mathf.DeltaAngle(transform.rotation.y, targetDirection);
+				float angle = Mathf.DeltaAngle(transform.eulerAngles.y, targetDirection);
 				float turn = 90 * Time.deltaTime * Mathf.Sign(angle);
 				transform.Rotate(0, turn, 0);
 			}		

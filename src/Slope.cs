@@ -99,11 +99,11 @@ public class Slope : MonoBehaviour
                 {
                     // Freezing the axis the escalator does not move along keeps the player in its
                     // lane while riding.
-                    rigidbody.constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezeRotation;
+                    rigidbody.constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
                 }
                 else if (EscalationZ != 0) // EscalationZ
                 {
-                    rigidbody.constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
+                    rigidbody.constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezeRotation;
                 }
                 
                 rigidbody.mass = 0;

@@ -89,6 +89,29 @@ public class HouseTests
         Assert.Contains("Level 0 alarm triggered | Won | 1", printed);
     }
 
+    // Issue 16, find 3: while it rings, the runner keeps facing an alarm it reached heading right.
+    [Fact]
+    public void AnAlarmOnARightHandWallKeepsTheRunnerFacingItWhileItRings()
+    {
+        Started("#####\n#P.##\n#####", () =>
+        {
+            // On the wall face right of the runner's row, its zone on the cell before it.
+            GameObject alarm = new GameObject("Alarm");
+            alarm.transform.position = new Vector3(9, 0, 3);
+            alarm.AddComponent<AlarmScript>();
+        });
+        Play.Press(KeyCode.RightArrow, 90);
+        Play.Press(KeyCode.UpArrow, 0);
+        float turnedMost = 0;
+        for (int i = 0; i < 120; i++)
+        {
+            Host.Frame();
+            turnedMost = Mathf.Max(turnedMost, Mathf.Abs(Mathf.DeltaAngle(Play.Runner.transform.eulerAngles.y, 90)));
+        }
+        Assert.Equal(1, Find<AlarmScript>().AudioSource.playCount);
+        Assert.InRange(turnedMost, 0, 2);
+    }
+
     [Fact]
     public void PushingADoorOpensItWhileALockedDoorStaysShutAndShowsItsLock()
     {

@@ -365,6 +365,37 @@ public class LevelTests
         Assert.Equal(time, GameScript.Current.timeSpent);
     }
 
+    // Issue 16, find 5: one fire across two walled-off lanes keeps turning the family member away
+    // and burning the runner, whichever of them enters after the other.
+    [Fact]
+    public void OneFireKeepsTurningTheFamilyAwayAndBurningTheRunnerWhoeverEntersLast()
+    {
+        Play.Started("#####\n#.#.#\n#P#F#\n#####");
+        FamilyScript family = Object.FindObjectOfType<FamilyScript>();
+        GameObject fire = new GameObject("Fire");
+        // Burns from the runner's lane, where it sees the runner, and reaches over the family's lane.
+        fire.transform.position = new Vector3(4.5f, 0, 6);
+        BoxCollider box = fire.AddComponent<BoxCollider>();
+        box.center = new Vector3(3, 1.5f, 0);
+        box.size = new Vector3(9, 3, 3);
+        fire.AddComponent<DamageScript>();
+        family.transform.position = new Vector3(10.5f, 0, 5);
+        Host.Frames(2);
+        Assert.InRange(family.targetDirection, 95, 105);
+
+        Play.Press(KeyCode.UpArrow, 40);
+        Assert.InRange(Play.Runner.Health, 0.1f, 0.9f);
+        family.transform.position = new Vector3(10.5f, 0, 7);
+        Host.Frames(2);
+        Assert.InRange(family.targetDirection, 75, 85);
+
+        family.transform.position = new Vector3(10.5f, 0, 3);
+        Host.Frames(2);
+        family.transform.position = new Vector3(10.5f, 0, 5);
+        Host.Frames(60);
+        Assert.True(Play.Runner.isDead);
+    }
+
     // Flames made at (3, 0), (6, 0) and (9, 0) live; (6, 3) then has three live neighbours, (12, 3) one.
     [Fact]
     public void CrowdedRuntimeFlamesArePrunedAndLiveOnesFadeIn()

@@ -171,6 +171,19 @@ public class ScreenTests
         Assert.Equal(-1.5f, turnAssist.YMin, 3);
     }
 
+    // Issue 16, find 4: an escalator up the corridor holds the runner in its lane against the end wall.
+    [Fact]
+    public void EscalatorHoldsTheRunnerInItsLaneAtTheWallItRunsInto()
+    {
+        Play.Level(Corridor);
+        float x = Play.Runner.transform.position.x;
+        Box("Escalator", new Vector3(x, 0, 9), 0, new Vector3(0, 0.1f, 0), new Vector3(3, 0.2f, 18)).AddComponent<Slope>().EscalationZ = 3;
+
+        Host.Frames(360);
+        Assert.Equal(x, Play.Runner.transform.position.x);
+        Assert.InRange(Play.Runner.transform.position.z, 15.9f, 16f);
+    }
+
     [Fact]
     public void PathScriptLaysNodesOnTheLaneGridLinkedBothWaysToTheirNeighbours()
     {
